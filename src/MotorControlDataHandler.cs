@@ -18,7 +18,7 @@ namespace FeatureMotorControl
         private const int RANGE_OFFSET = 32000;
 
         public MotorControlDataHandler(FeatureGenerics.ViewModel.FeatureViewModel viewModel)
-            : base(viewModel, FeatureSet.MotorControl)
+            : base(viewModel, FeatureSet.MotorControl.FeatureId)
         {
         }
 
