@@ -123,26 +123,23 @@ namespace FeatureMotorControl.Tests
                 step.Value += 1;
             }
 
-            var (minTilt, maxTilt, _, _, _) = Axes(vm)[0];
-            var (minPan, maxPan, _, _, _) = Axes(vm)[1];
-            var (minZoom, maxZoom, _, _, _) = Axes(vm)[2];
-            minTilt.Value = maxTilt.Value + 1;
-            foreach (var (minRange, maxRange) in new[] { (minTilt, maxTilt), (minPan, maxPan), (minZoom, maxZoom) })
+            vm.MinTiltRange.Value = vm.MaxTiltRange.Value + 1;
+            foreach (var (minRange, maxRange, _, _, _) in Axes(vm))
             {
                 minRange.Min = minRange.Value;
                 maxRange.Max = maxRange.Value;
             }
-            minPan.Value = minPan.Min - 1;
-            int zoomMin = minZoom.Value;
+            vm.MinPanRange.Value = vm.MinPanRange.Min - 1;
+            int zoomMin = vm.MinZoomRange.Value;
 
             vm.CorrectModel();
 
-            Assert.Equal(defaults.MinTiltRange.Value, minTilt.Value);
-            Assert.Equal(defaults.MaxTiltRange.Value, maxTilt.Value);
+            Assert.Equal(defaults.MinTiltRange.Value, vm.MinTiltRange.Value);
+            Assert.Equal(defaults.MaxTiltRange.Value, vm.MaxTiltRange.Value);
             Assert.Equal(defaults.TiltFullRangeSteps.Value, vm.TiltFullRangeSteps.Value);
-            Assert.Equal(defaults.MinPanRange.Value, minPan.Value);
+            Assert.Equal(defaults.MinPanRange.Value, vm.MinPanRange.Value);
             Assert.Equal(defaults.PanFullRangeSteps.Value, vm.PanFullRangeSteps.Value);
-            Assert.Equal(zoomMin, minZoom.Value);
+            Assert.Equal(zoomMin, vm.MinZoomRange.Value);
             Assert.Equal(defaults.ZoomFullRangeSteps.Value + 1, vm.ZoomFullRangeSteps.Value);
         }
 
