@@ -53,7 +53,7 @@ namespace FeatureMotorControl
         #endregion
 
         /// <summary>
-        /// Set only in SetDefaultValues. The copy constructor does not assign it.
+        /// Set in SetDefaultValues, and taken from the source by the copy constructor.
         /// </summary>
         public double RangeMultiplyFactor { get; private set; }
 
@@ -83,6 +83,7 @@ namespace FeatureMotorControl
 
             ValidateModelDelegate = MotorControlValidator.ValidateViewModel;
             CorrectModelDelegate = MotorControlValidator.ValidateRanges;
+            RangeMultiplyFactor = model.RangeMultiplyFactor;
 
             // Calls base.Copy directly instead of the override, so no change notification is
             // raised while the clone is being built.
