@@ -33,7 +33,6 @@ namespace FeatureMotorControl
 
         public FeatureData GetFeatureData(bool allowSaving)
         {
-            FeatureItemData featureItemData = default(FeatureItemData);
             FeatureData featureData = new FeatureData(FeatureId, Model.FeatureIdExtension, Model.FeatureVersion);
 
             // An invalid model reports an error and returns the feature data with no item tables,
@@ -41,8 +40,7 @@ namespace FeatureMotorControl
             if (!MotorModel.IsValid)
             {
                 string errorMessage = string.Format(FeatureGenerics.FeatureGenericStrings.DataHandler_Error_FeatureDataIsInvalid, FeatureId);
-                string detailedInformation = null;
-                InvokeErrorMessage(errorMessage, detailedInformation);
+                InvokeErrorMessage(errorMessage, null);
                 return featureData;
             }
 
@@ -66,7 +64,7 @@ namespace FeatureMotorControl
                     MotorModel.MinPanSpeed.Value, MotorModel.MaxPanSpeed.Value, MotorModel.CurrentPanSpeed.Value);
                 dataTable.Rows.Add(MotorModel.EnableZoom.Value, MotorModel.MinZoomRange.Value, MotorModel.MaxZoomRange.Value, MotorModel.ZoomFullRangeSteps.Value,
                     MotorModel.MinZoomSpeed.Value, MotorModel.MaxZoomSpeed.Value, MotorModel.CurrentZoomSpeed.Value);
-                featureItemData = new FeatureItemData()
+                FeatureItemData featureItemData = new FeatureItemData()
                 {
                     ItemName = FeatureSet.MotorControl.Values,
                     FeatureData = dataTable
@@ -90,8 +88,7 @@ namespace FeatureMotorControl
                 if (!data.ItemData.ContainsKey(FeatureSet.MotorControl.Values))
                 {
                     string errorMessage = string.Format(FeatureGenerics.FeatureGenericStrings.DataHandler_Error_WhileLoadingFeatureValues, FeatureId);
-                    string detailedInformation = null;
-                    InvokeErrorMessage(errorMessage, detailedInformation);
+                    InvokeErrorMessage(errorMessage, null);
                     return null;
                 }
 

@@ -6,7 +6,7 @@ namespace FeatureMotorControl
     public sealed partial class MotorControlViewModel : MotorControlViewModelData
     {
         public MotorControlViewModel(string featureId, string readableName, int featureVersion = 1,
-            int? featureIdExtension = default(int?)) : base(featureId, readableName, featureVersion, featureIdExtension)
+            int? featureIdExtension = null) : base(featureId, readableName, featureVersion, featureIdExtension)
         {
             SubscribeEvents();
         }
