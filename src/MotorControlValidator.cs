@@ -58,9 +58,9 @@ namespace FeatureMotorControl
 
         /// <summary>
         /// If the speed limits are reversed, the current-speed check below flags every current
-        /// speed. For example, with min 10 and max 5, a current speed of 7 fails both "&lt; 10" and
-        /// "&gt; 5" is not needed, since "&lt; 10" alone marks it. In that case the current speed
-        /// and both limits are all marked.
+        /// speed. For example, with min 10 and max 5, a current speed of 7 is below 10 and above 5,
+        /// and any other value fails at least one of the two. In that case the current speed and
+        /// both limits are all marked.
         /// </summary>
         private static void ValidateTilt(MotorControlViewModelData viewModel)
         {
