@@ -37,7 +37,7 @@ namespace FeatureMotorControl.Tests
         public MotorControlViewModelData DeviceModel { get { return (MotorControlViewModelData)Handler.TempModel; } }
     }
 
-    public class MotorControlJobTests
+    public class MotorControlTests
     {
         private const ushort FEATURE_MB = 0xC703;
 
